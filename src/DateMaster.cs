@@ -121,13 +121,18 @@ public class DateMaster : MonoBehaviour
             }
             else //only connect to local time
             {
-                // After the retries run out, the device clock stands in and isInitialized stays
-                // false.
+                // After the retries run out, the device clock stands in for today, days still count
+                // from the stored first date, and isInitialized stays false.
                 isErrorConnect = true;
                 Debug.LogError("Error Loading World Clock:" + www.error);
 
                 currentDate = DateTime.Now;
                 errorMessage = www.error;
+                if (!PlayerPrefs.HasKey("DateString"))
+                {
+                    PlayerPrefs.SetString("DateString", currentDate.ToBinary().ToString());
+                }
+                oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("DateString", DateTime.Now.ToBinary().ToString())));
             }
         }
         else

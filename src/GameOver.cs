@@ -384,8 +384,8 @@ public class GameOver : MonoBehaviour {
 			dailyRewardButton.SetActive(false);
 		}
 
-        // Start asks for an interstitial every time the screen opens.
-        RALVENIXAdHelper.CheckForInterstitial();
+        // Start offers the rate-us popup, which asks for an interstitial whenever the popup stays closed.
+        CheckForRateUsPopup();
     }
 
     void Update()

@@ -210,7 +210,6 @@ public class InterimScreen : MonoBehaviour {
                         PlayerPrefs.SetString("CurrentCar", CarProperties._instance.Cars[i]._CarName);
                         PlayerPrefs.Save();
                         RALVENIXGameConstants.blipCarName = CarProperties._instance.Cars[i]._CarName;
-                        Profile.CarsOwned++;
                         RALVENIXGameConstants.Last_Current_Index = CarProperties._instance.Cars[i]._CarNumbInGarage;
                         if (Profile.CarsOwned == 5)
                         {
@@ -745,6 +744,7 @@ public class InterimScreen : MonoBehaviour {
 
 	public void OpenLevelSelect () {
 		RALVENIXGameConstants.gameState = GameStates.LEVEL_SELECT;
+		SceneManager.LoadScene ("LevelSelect");
 	}
 
 	public void UnlockChapter () {
