@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
@@ -22,6 +23,10 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly List<string> log = new List<string>();
 
+	// The settings and round state as the program starts with them.
+	static readonly (FieldInfo, object)[] startValues = typeof(RALVENIXGameConstants).GetFields(BindingFlags.Public | BindingFlags.Static)
+		.Where(f => !f.IsLiteral).Select(f => (f, f.GetValue(null))).ToArray();
+
 	protected GameTest()
 	{
 		Environment.SetEnvironmentVariable("WORLD_CLOCK_URL", "http://127.0.0.1:1/");
@@ -30,7 +35,8 @@ public abstract class GameTest : IDisposable
 		Screen.width = 1920;
 		Screen.height = 1080;
 		Screen.dpi = 400;
-		typeof(RALVENIXGameConstants).TypeInitializer.Invoke(null, null);
+		foreach (var (field, value) in startValues)
+			field.SetValue(null, value);
 		ChapterSelect.HasAskedForPermission = false;
 		IAP.paid = false;
 		IAP.androidPurchasedItems.Clear();
@@ -48,6 +54,7 @@ public abstract class GameTest : IDisposable
 	protected void Restart()
 	{
 		Host.Reset();
+		log.Clear();
 		Load("Intro");
 	}
 

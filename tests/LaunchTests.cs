@@ -37,3 +37,97 @@ public class LaunchTests : GameTest
 		Assert.All(CarProperties._instance.Cars, car => Assert.True(car._IsCarUnlocked && P31Prefs.getBool("CarIsUnlock_" + car._CarName)));
 	}
 }
+
+public class DayCounterTests : GameTest
+{
+	[Fact]
+	public void WorldClockDateCountsDaysFromTheStoredFirstDate()
+	{
+		Environment.SetEnvironmentVariable("WORLD_CLOCK_URL", Serve("{\"currentDateTime\":\"2026-12-10T10:00-05:00\"}"));
+		var server = DateTime.ParseExact("2026-12-10T10:00-05:00", "yyyy-MM-dd'T'HH:mmzzz", System.Globalization.CultureInfo.InvariantCulture);
+		PlayerPrefs.SetString("DateString", server.AddDays(-4).ToBinary().ToString());
+		Restart();
+
+		Assert.True(DateMaster.instance.isInitialized);
+		Assert.Equal(server.Day, DateMaster.instance.now.Day);
+		Assert.Equal(5, DateMaster.instance.returnDays());
+	}
+
+	[Fact]
+	public void FirstRunOfTheLocalClockIsDayOneAndStoresTheDate()
+	{
+		Host.Reset();
+		var g = new GameObject("DateMaster");
+		g.SetActive(false);
+		g.AddComponent<DateMaster>().useWorldClockApi = false;
+		g.SetActive(true);
+		Host.Frame();
+
+		Assert.Equal(1, DateMaster.instance.returnDays());
+		Assert.True(PlayerPrefs.HasKey("DateString"));
+	}
+
+	[Fact]
+	public void FailedWorldClockRetriesThreeTimesThenCountsFromTheStoredDate()
+	{
+		PlayerPrefs.SetString("DateString", DateTime.Now.AddDays(-2).ToBinary().ToString());
+		Restart();
+
+		Assert.Equal(3, log.Count(l => l.Contains("Retrying connection")));
+		Assert.True(DateMaster.instance.isErrorConnect);
+		Assert.Equal(3, DateMaster.instance.returnDays());
+	}
+}
+
+public class DeviceTests : GameTest
+{
+	[Fact]
+	public void PhoneAndTabletAreToldApartByTheScreenDiagonal()
+	{
+		Assert.True(DeviceSize.isPhone());
+
+		Screen.width = 2048;
+		Screen.height = 1536;
+		Screen.dpi = 264;
+		Restart();
+		Load("ChapterSelect");
+		Tap<ChapterSelect>(c => c.Show());
+
+		Assert.Equal(DeviceSize.ScreenAspect.ASPECT_4_3, DeviceSize.m_curAspectRatio);
+		Assert.False(DeviceSize.isPhone());
+		Assert.True(Logs("MoPub interstitial interstitial-tablet shown"));
+	}
+}
+
+public class LevelDataTests : GameTest
+{
+	static string LevelData(string version, int star1) =>
+		"{\"Version\":" + version + "," + string.Join(",", Enumerable.Range(1, 50).Select(i =>
+			$"\"{i}\":{{\"Star_1\":{star1},\"Star_2\":2,\"Star_3\":3,\"Level_Bonus\":4,\"Time1\":5.5,\"Time2\":6}}")) + "}";
+
+	[Fact]
+	public void BundledLevelTargetsAreSavedAtLaunch()
+	{
+		Assert.Equal(110, PlayerPrefsX.GetIntArray("city_driving_star_1", 0, 0)[0]);
+		Assert.Equal(50, PlayerPrefsX.GetIntArray("city_driving_bonus", 0, 0).Length);
+		Assert.Equal(140f, PlayerPrefsX.GetFloatArray("city_driving_LevelTime2", 0, 0)[49]);
+		Assert.Equal(1.4f, RALVENIXGameConstants.dynamicVersionCityDriving);
+	}
+
+	[Fact]
+	public void OnlineLevelDataReplacesTheBundledDataUnlessItsVersionIsLower()
+	{
+		RALVENIXGameConstants.dynamicDataLink = RALVENIXGameConstants.CityDrivingDynamicLevelDataURL = Serve(LevelData("2.0", 777));
+		Restart();
+		Host.RunFor(0.1f);
+		Assert.Equal(777, PlayerPrefsX.GetIntArray("city_driving_star_1", 0, 0)[49]);
+		Assert.Equal(2f, RALVENIXGameConstants.dynamicVersionCityDriving);
+
+		RALVENIXGameConstants.isLevelDynamicDataLoaded = false;
+		RALVENIXGameConstants.dynamicDataLink = RALVENIXGameConstants.CityDrivingDynamicLevelDataURL = Serve(LevelData("1.5", 555));
+		Restart();
+		Host.RunFor(0.1f);
+		Assert.Equal(777, PlayerPrefsX.GetIntArray("city_driving_star_1", 0, 0)[0]);
+		Assert.True(RALVENIXGameConstants.isLevelDynamicDataLoaded);
+	}
+}
