@@ -110,16 +110,15 @@ public static class Scenes
 				Make("CoinsManager", typeof(CoinsManager));
 				Make("CoinsAddedText", typeof(CoinsManager));
 				var parking = Make("ParkingSpot_1");
-				parking.transform.position = new Vector3(30, 0, 0);
 				var nextPoint = Make("ParkingSpot_2");
-				Child(parking, "CoinTimer", typeof(CoinTimer)).GetComponent<CoinTimer>().nextPoint = nextPoint;
+				var timer = Child(parking, "CoinTimer", typeof(CoinTimer)).GetComponent<CoinTimer>();
+				timer.nextPoint = nextPoint;
+				timer.transform.position = parking.transform.position = new Vector3(30, 0, 0);
 				hidden.Add(nextPoint);
 				break;
 		}
 		foreach (var m in made.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
 			Fill(m);
-		if (made.FirstOrDefault(g => g.name == "UIManager") is GameObject ui)
-			ui.GetComponent<UIManager>().onScreenUIPanel.SetActive(true);
 		if (made.FirstOrDefault(g => g.name == "TutorialCheckPoint") is GameObject check)
 			hidden.AddRange(new[] { check.GetComponent<TutorialCamePointCheck>().CheckPoint, check.GetComponent<TutorialCamePointCheck>().compassArrow });
 		// Activating the built objects wakes their scripts, as a loaded scene does.
@@ -183,7 +182,9 @@ public static class Scenes
 
 	static bool Placeable(Type type) => type == typeof(GameObject) || type == typeof(Sprite) || typeof(Component).IsAssignableFrom(type);
 
-	// Popups and panels start hidden, as a scene holds them until a script shows one.
+	// Panels that a scene shows from the start; other popups and panels wait hidden until a script shows them.
+	static readonly string[] shownPanels = { "onScreenUIPanel", "lettersPanel", "ChapterSelectPanel" };
+
 	static object Placeholder(MonoBehaviour owner, string field, string name, Type type)
 	{
 		if (type == typeof(Sprite))
@@ -198,7 +199,7 @@ public static class Scenes
 			g.AddComponent<Button>();
 		if (type == typeof(Button))
 			new GameObject(name + "Text", typeof(Text)).transform.SetParent(g.transform);
-		if (type == typeof(GameObject) && (name.ToLowerInvariant().Contains("popup") || name.ToLowerInvariant().Contains("panel")))
+		if (type == typeof(GameObject) && !shownPanels.Contains(name) && (name.ToLowerInvariant().Contains("popup") || name.ToLowerInvariant().Contains("panel")))
 			g.SetActive(false);
 		return type == typeof(GameObject) ? g : g.GetComponent(type);
 	}

@@ -63,7 +63,7 @@ namespace Prime31
 	/// <summary>A sign-in stand-in: authenticate signs in, the rest is logged.</summary>
 	public static class PlayGameServices
 	{
-		static bool signedIn;
+		internal static bool signedIn;
 
 		public static bool isSignedIn() => signedIn;
 

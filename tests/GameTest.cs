@@ -41,6 +41,7 @@ public abstract class GameTest : IDisposable
 		IAP.paid = false;
 		IAP.androidPurchasedItems.Clear();
 		EtceteraAndroid.granted.Clear();
+		PlayGameServices.signedIn = false;
 		Scenes.Install();
 		Application.logMessageReceived += Logged;
 		Restart();
