@@ -131,7 +131,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Write(message, LogType.Log);
-		public static void LogWarning(object message) => Write(message, LogType.Warning);
 		public static void LogError(object message) => Write(message, LogType.Error);
 		public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception);
 
@@ -161,7 +160,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static bool down, up;
-		public static Vector3 mousePosition { get; set; }
+		public static Vector3 mousePosition { get; private set; }
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
 
@@ -222,7 +221,6 @@ namespace UnityEngine
 			S.strings.Remove(key);
 		}
 
-		public static void DeleteAll() => store = new Store();
 
 		public static void Save()
 		{

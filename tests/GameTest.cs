@@ -47,7 +47,11 @@ public abstract class GameTest : IDisposable
 		Restart();
 	}
 
-	public void Dispose() => Application.logMessageReceived -= Logged;
+	public void Dispose()
+	{
+		Application.logMessageReceived -= Logged;
+		Directory.Delete(Application.persistentDataPath, true);
+	}
 
 	void Logged(string message, string stackTrace, LogType type) => log.Add(message);
 
