@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -32,6 +33,16 @@ public static class Program
 public static class Commands
 {
 	static readonly string[] purchaseFlags = { "NoAdsPurchased", "ComboPurchased", "HighestIapPurchased" };
+
+	// Buttons that the scripts show only when they may be pressed (enough coins, a car bought, a reward not yet taken).
+	static readonly Dictionary<string, string> buttonObjects = new Dictionary<string, string>
+	{
+		["ChapterSelect.UnlockButton"] = "freeDriveUnlockButton",
+		["ChapterSelect.ChallengeUnlockNowUnlocked"] = "ChallengeUnLockedPopUp",
+		["InterimScreen.Drive"] = "DriveButton",
+		["InterimScreen.DriveIAP"] = "randomGarageDriveButton",
+		["GameOver.DoubleYourCoins"] = "doubleCoinButton",
+	};
 
 	public static void Run(string line)
 	{
@@ -116,10 +127,17 @@ public static class Commands
 			Console.WriteLine(parts[0] + " has no public method " + parts[1] + ".");
 			return;
 		}
+		if (buttonObjects.TryGetValue(target, out var field) && !Shown(component.GetType().GetField(field).GetValue(component)))
+		{
+			Console.WriteLine(target + ": its button is not shown.");
+			return;
+		}
 		var parameters = method.GetParameters();
 		var values = parameters.Select(p => Convert.ChangeType(argument, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 		Host.Guard(() => method.Invoke(component, values));
 	}
+
+	static bool Shown(object button) => (button as GameObject ?? (button as Component)?.gameObject)?.activeInHierarchy == true;
 
 	static void Collide(string typeName, string tag)
 	{
