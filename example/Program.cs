@@ -17,6 +17,13 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Application.persistentDataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.GetFullPath("save");
+		// The device's screen, SCREEN=WIDTHxHEIGHT@DPI (a tablet: 2048x1536@264); else the phone's 1920x1080 at 400 dpi.
+		if (Environment.GetEnvironmentVariable("SCREEN")?.Split('x', '@') is [var width, var height, var dpi])
+		{
+			Screen.width = int.Parse(width);
+			Screen.height = int.Parse(height);
+			Screen.dpi = float.Parse(dpi, CultureInfo.InvariantCulture);
+		}
 		Scenes.Install();
 		SceneManager.LoadScene("Intro");
 		using var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
@@ -34,14 +41,18 @@ public static class Commands
 {
 	static readonly string[] purchaseFlags = { "NoAdsPurchased", "ComboPurchased", "HighestIapPurchased" };
 
-	// Buttons that the scripts show only when they may be pressed (enough coins, a car bought, a reward not yet taken).
+	// Buttons that the scripts show or enable only when they may be pressed (enough coins, a car bought, a reward
+	// not yet taken, the next level unlocked), or the popups that hold them.
 	static readonly Dictionary<string, string> buttonObjects = new Dictionary<string, string>
 	{
 		["ChapterSelect.UnlockButton"] = "freeDriveUnlockButton",
+		["ChapterSelect.UnlockNowUnlocked"] = "FreeDriveUnLockedPopUp",
 		["ChapterSelect.ChallengeUnlockNowUnlocked"] = "ChallengeUnLockedPopUp",
 		["InterimScreen.Drive"] = "DriveButton",
 		["InterimScreen.DriveIAP"] = "randomGarageDriveButton",
+		["InterimScreen.OpenFreeRoam"] = "twinCitiesPopup",
 		["GameOver.DoubleYourCoins"] = "doubleCoinButton",
+		["GameOver.OpenNextLevel"] = "nextButton",
 	};
 
 	public static void Run(string line)
@@ -129,7 +140,7 @@ public static class Commands
 		}
 		if (buttonObjects.TryGetValue(target, out var field) && !Shown(component.GetType().GetField(field).GetValue(component)))
 		{
-			Console.WriteLine(target + ": its button is not shown.");
+			Console.WriteLine(target + ": its button is not shown or not enabled.");
 			return;
 		}
 		var parameters = method.GetParameters();
@@ -137,15 +148,17 @@ public static class Commands
 		Host.Guard(() => method.Invoke(component, values));
 	}
 
-	static bool Shown(object button) => (button as GameObject ?? (button as Component)?.gameObject)?.activeInHierarchy == true;
+	static bool Shown(object button) =>
+		(button as GameObject ?? (button as Component)?.gameObject) is GameObject g && g.activeInHierarchy && g.GetComponent<Button>()?.interactable != false;
 
 	static void Collide(string typeName, string tag)
 	{
 		var component = Live(typeName);
 		var other = Host.Live().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		if (component == null || other == null)
+		// A collision reaches only a script whose object still has a collider.
+		if (component == null || other == null || component.GetComponent<Collider>() == null)
 		{
-			Console.WriteLine(other == null ? "Nothing tagged " + tag + "." : "");
+			Console.WriteLine(other == null ? "Nothing tagged " + tag + "." : component == null ? "" : typeName + " has no collider.");
 			return;
 		}
 		var method = component.GetType().GetMethod("OnCollisionEnter", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);

@@ -57,7 +57,12 @@ public static class Scenes
 				Make("Music", typeof(AudioSource), typeof(ControlMusic));
 				break;
 			case "chapterselect":
-				Make("ChapterSelect", typeof(ChapterSelect));
+				// Twin Cities' unlock and buy-coins buttons stand in its locked popup.
+				var chapters = Make("ChapterSelect", typeof(ChapterSelect)).GetComponent<ChapterSelect>();
+				chapters.FreeDriveLockedPopUp = Child(chapters.gameObject, "FreeDriveLockedPopUp");
+				chapters.freeDriveUnlockButton = Child(chapters.FreeDriveLockedPopUp, "freeDriveUnlockButton");
+				chapters.freeDriveBuyCoinsButton = Child(chapters.FreeDriveLockedPopUp, "freeDriveBuyCoinsButton");
+				hidden.Add(chapters.FreeDriveLockedPopUp);
 				break;
 			case "store":
 				Make("Store", typeof(Store));
@@ -182,7 +187,8 @@ public static class Scenes
 
 	static bool Placeable(Type type) => type == typeof(GameObject) || type == typeof(Sprite) || typeof(Component).IsAssignableFrom(type);
 
-	// Panels that a scene shows from the start; other popups and panels wait hidden until a script shows them.
+	// Panels that a scene shows from the start; other popups and panels, and the drive button of a car not yet
+	// bought, wait hidden until a script shows them.
 	static readonly string[] shownPanels = { "onScreenUIPanel", "lettersPanel", "ChapterSelectPanel" };
 
 	static object Placeholder(MonoBehaviour owner, string field, string name, Type type)
@@ -199,7 +205,7 @@ public static class Scenes
 			g.AddComponent<Button>();
 		if (type == typeof(Button))
 			new GameObject(name + "Text", typeof(Text)).transform.SetParent(g.transform);
-		if (type == typeof(GameObject) && !shownPanels.Contains(name) && (name.ToLowerInvariant().Contains("popup") || name.ToLowerInvariant().Contains("panel")))
+		if (name == "randomGarageDriveButton" || type == typeof(GameObject) && !shownPanels.Contains(name) && (name.ToLowerInvariant().Contains("popup") || name.ToLowerInvariant().Contains("panel")))
 			g.SetActive(false);
 		return type == typeof(GameObject) ? g : g.GetComponent(type);
 	}

@@ -174,8 +174,11 @@ public class ChapterSelectTests : GameTest
 	{
 		Balance = 800;
 		Load("ChapterSelect");
+		Tap<ChapterSelect>(c => c.CheckForFreeDriveLock());
+		Tap<ChapterSelect>(c => c.UnlockButton());
+		Assert.True(Screen.FreeDriveUnLockedPopUp.activeSelf);
 		Tap<ChapterSelect>(c => c.UnlockNowUnlocked());
-		Assert.Equal(300, Balance);
+		Assert.Equal(0, Balance);
 		Assert.Equal(500, RALVENIXGameConstants.TotalCreditsUsed);
 		Assert.True(P31Prefs.getBool("IsFreeDriveUnlocked"));
 		Assert.True(Screen.CongratsPopUp.activeSelf);

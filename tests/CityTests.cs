@@ -114,7 +114,9 @@ public class CityTests : GameTest
 		Assert.Same(GameManager.gameManager.allParkings[0].gameObject, GameManager.gameManager.currentParkingspot);
 		Assert.True(UIManager.ui.onScreenUIPanel.activeSelf);
 		Assert.False(GameManager.gameManager.explain);
-		Assert.Null(check.GetComponent<BoxCollider>());
+		// The checkpoint's collider is gone, so the car can't set it off again.
+		Commands.Run("collide TutorialCamePointCheck Car");
+		Assert.True(UIManager.ui.onScreenUIPanel.activeSelf);
 	}
 
 	[Fact]

@@ -104,14 +104,15 @@ public class InterimScreenTests : GameTest
 		Assert.True(Screen.twinCitiesPopup.activeSelf);
 		Assert.EndsWith("300 COINS", Screen.chapterUnlockInfoText.text);
 		Assert.False(Screen.comboPromoPopup.activeSelf);
-
-		Interim();
-		Assert.False(Screen.twinCitiesPopup.activeSelf);
 		Tap<InterimScreen>(i => i.OpenFreeRoam());
 		Host.RunFor(0.2f);
 		Assert.Equal(0, Balance);
 		Assert.True(RALVENIXGameConstants.TwinCitiesUnlocked);
 		Assert.Equal(new[] { "roadsigns", "FreeDriveCity2", "HUD" }, LoadedScenes);
+
+		Balance = RALVENIXGameConstants.CoinsTwinCities;
+		Interim();
+		Assert.False(Screen.twinCitiesPopup.activeSelf);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Prime31;
 using UnityEngine;
@@ -86,12 +87,15 @@ public class DeviceTests : GameTest
 	{
 		Assert.True(DeviceSize.isPhone());
 
-		Screen.width = 2048;
-		Screen.height = 1536;
-		Screen.dpi = 264;
-		Restart();
-		Load("ChapterSelect");
-		Tap<ChapterSelect>(c => c.Show());
+		// A new start of the example on a tablet's screen.
+		string session = Path.Combine(Application.persistentDataPath, "session.txt");
+		File.WriteAllLines(session, new[] { "load ChapterSelect", "tap ChapterSelect.Show" });
+		Environment.SetEnvironmentVariable("SCREEN", "2048x1536@264");
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Application.persistentDataPath);
+		Host.Reset();
+		Program.Main(new[] { session });
+		Environment.SetEnvironmentVariable("SCREEN", null);
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
 
 		Assert.Equal(DeviceSize.ScreenAspect.ASPECT_4_3, DeviceSize.m_curAspectRatio);
 		Assert.False(DeviceSize.isPhone());
