@@ -456,7 +456,7 @@ public void CheckForFreeDriveLock()
 	Sprite GetSpriteFromResources(string name)
 	{
 		Texture2D texture = Resources.Load(name) as Texture2D;
-		Sprite s = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(texture.width/2, texture.height/2), 100);
+		Sprite s = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
 		return s;
 	}
 
@@ -855,9 +855,9 @@ public void CheckForFreeDriveLock()
 			SceneManager.LoadSceneAsync ("roadsigns_new");
 		}
 
-		// These are added right after the async base load is started, on top of the scenes that
-		// are open at that moment.
-		SceneManager.LoadScene (levelno,LoadSceneMode.Additive);
-		SceneManager.LoadScene ("HUD",LoadSceneMode.Additive);
+		// Queued behind the async base load, so they are added after it has replaced the open
+		// scenes.
+		SceneManager.LoadSceneAsync (levelno,LoadSceneMode.Additive);
+		SceneManager.LoadSceneAsync ("HUD",LoadSceneMode.Additive);
 	}
 }

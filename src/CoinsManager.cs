@@ -19,16 +19,16 @@ public class CoinsManager : MonoBehaviour {
 		// panels.
 		if(gameObject.name != "CoinsAddedText")
 		{
-			oldcityCoinsObj.SetActive(false);
-			newCityCoinsObj.SetActive(false);
-			
-			
 			if(oldcityCoinsObj != null && newCityCoinsObj!=null)
+			{
+				oldcityCoinsObj.SetActive(false);
+				newCityCoinsObj.SetActive(false);
 				if(RALVENIXGameConstants.LastRoamCity == "old")
 					oldcityCoinsObj.SetActive(true);
 				
 				else if(RALVENIXGameConstants.LastRoamCity == "new") 
 					newCityCoinsObj.SetActive(true);
+			}
 		}
 	
 	}

@@ -37,13 +37,16 @@ public class DeviceSize : MonoBehaviour {
 	{
 
 		// These checks do not exclude each other. When several ratios fall within tolerance, the
-		// last match wins, and with no match the previous value stays.
+		// last match wins, and with no match the previous value stays. 427:240 lies within the
+		// tolerance of 16:9, so it is checked before 16:9 and a 16:9 screen is classed as 16:9.
 		if (isAspectRatio (3, 2))
 			m_curAspectRatio = ScreenAspect.ASPECT_3_2;
 		if (isAspectRatio (4, 3))
 			m_curAspectRatio = ScreenAspect.ASPECT_4_3;
 		if (isAspectRatio (5, 3))
 			m_curAspectRatio = ScreenAspect.ASPECT_5_3;
+		if (isAspectRatio (427, 240))
+			m_curAspectRatio = ScreenAspect.ASPECT_427_240;
 		if (isAspectRatio (16, 9))
 			m_curAspectRatio = ScreenAspect.ASPECT_16_9;
 		if (isAspectRatio (16, 10))
@@ -54,8 +57,6 @@ public class DeviceSize : MonoBehaviour {
 			m_curAspectRatio = ScreenAspect.ASPECT_128_69;
 		if (isAspectRatio (128, 75))
 			m_curAspectRatio = ScreenAspect.ASPECT_128_75;
-		if (isAspectRatio (427, 240))
-			m_curAspectRatio = ScreenAspect.ASPECT_427_240;
 	}
 	
 	

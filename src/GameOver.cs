@@ -291,6 +291,7 @@ public class GameOver : MonoBehaviour {
                 }
                 ChallengeBonusText.text = RALVENIXGameConstants.bonusCoinsEarned.ToString();
 				ChallengeRewardeText.text = RALVENIXGameConstants.rewardedCoinsEarned.ToString();
+				totalCoinsEarned = RALVENIXGameConstants.bonusCoinsEarned + RALVENIXGameConstants.rewardedCoinsEarned;
                 star[0].SetActive(false);
                 star[1].SetActive(false);
                 star[2].SetActive(false);
@@ -528,7 +529,7 @@ public class GameOver : MonoBehaviour {
         {
             if (RALVENIXGameConstants.isPlayingFreeDrive)
             {
-                int tempRandomLevel = Random.Range(0, 1);
+                int tempRandomLevel = Random.Range(0, 2);
                 if (tempRandomLevel == 0)
                 {
                     SceneManager.LoadScene("roadsigns");
@@ -735,7 +736,7 @@ public class GameOver : MonoBehaviour {
     {
         Texture2D text = Resources.Load(name) as Texture2D;
         // Throws if the resource is missing or is not a Texture2D.
-        Sprite sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(text.width / 2, text.height / 2), 100);
+        Sprite sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f), 100);
         return sprite;
     }
     
@@ -833,9 +834,14 @@ public class GameOver : MonoBehaviour {
         // Credits one more copy of the earned coins before the texts are doubled, so this must
         // stay before line 769. With 40 earned, the balance rises by 40 and the total shows 80.
         P31Prefs.setInt (RALVENIXGameConstants.KEY_COINBALANCE, ScoreManager.GetCoinBalance () + totalCoinsEarned);
-		// Parses the texts set in Start. They must still hold plain integers.
-		LevelRewardText.text = (2 * int.Parse(LevelRewardText.text)).ToString();
-		LevelBonusText.text = (2 * (int.Parse(LevelBonusText.text))).ToString();
+		// Parses the texts set in Start for the mode. They must still hold plain integers.
+		if (RALVENIXGameConstants.gameModePF == GameModePF.CHALLENGE) {
+			ChallengeRewardeText.text = (2 * int.Parse(ChallengeRewardeText.text)).ToString();
+			ChallengeBonusText.text = (2 * int.Parse(ChallengeBonusText.text)).ToString();
+		} else {
+			LevelRewardText.text = (2 * int.Parse(LevelRewardText.text)).ToString();
+			LevelBonusText.text = (2 * (int.Parse(LevelBonusText.text))).ToString();
+		}
 		totalCoinsEarned = 2 * (totalCoinsEarned);
 		TotalCoinText.text = totalCoinsEarned.ToString();
 		coinBalance.text = ScoreManager.GetCoinBalance().ToString ();

@@ -107,7 +107,7 @@ public class InterimScreen : MonoBehaviour {
 			chapterUnlockedPopupIconObjects [i].SetActive (false);
 		}
 
-		garageButtonImage.sprite = carImages [Random.Range (0, carImages.Length - 1)];
+		garageButtonImage.sprite = carImages [Random.Range (0, carImages.Length)];
 
         //Get price range
         priceRange = RALVENIXGameConstants.InterimScreenCarPriceRange;
@@ -531,6 +531,7 @@ public class InterimScreen : MonoBehaviour {
                     {
                         if (AllCars[j]._UnlockByIAP)
                         {
+                            carName = AllCars[j]._CarName;
                             InstantiateCar(AllCars[j]._CarName);
                             RALVENIXGameConstants.InterimScreenGarageCarCounter = 0;
                             RALVENIXGameConstants.Last_Current_Index = AllCars[j]._CarNumbInGarage;
@@ -690,9 +691,9 @@ public class InterimScreen : MonoBehaviour {
 		RateUsPanel.SetActive (false);
 		if (Application.internetReachability != NetworkReachability.NotReachable) {
 			GAHelper.LogEvent ("Rate Us Now", "Tapped");
+			RALVENIXGameConstants.RateUsDone = true;
 			Application.OpenURL (RALVENIXGameConstants.RateUsLink);
 		} else {
-			RALVENIXGameConstants.RateUsDone = true;
 			EtceteraAndroid.showAlert ("NO INTERNET CONNECTION.", "YOU ARE NOT CONNECTED TO INTERNET. TRY AGAIN LATER.", "OK");
 		}
 	}
@@ -1049,7 +1050,7 @@ public class InterimScreen : MonoBehaviour {
             RALVENIXAdHelper.CheckForInterstitial();
             if (RALVENIXGameConstants.isPlayingFreeDrive)
 			{
-				int randomlevel = Random.Range (0, 1);
+				int randomlevel = Random.Range (0, 2);
 				if (randomlevel == 0)
 				{
 					SceneManager.LoadScene ("roadsigns");
@@ -1111,7 +1112,7 @@ public class InterimScreen : MonoBehaviour {
         {
             SceneManager.LoadSceneAsync("roadsigns_new");
         }
-        SceneManager.LoadScene(levelno, LoadSceneMode.Additive);
-        SceneManager.LoadScene("HUD", LoadSceneMode.Additive);
+        SceneManager.LoadSceneAsync(levelno, LoadSceneMode.Additive);
+        SceneManager.LoadSceneAsync("HUD", LoadSceneMode.Additive);
     }
 }

@@ -76,12 +76,11 @@ public class LoadDynamicData : MonoBehaviour {
 		if(rootwww.error == null)
 		{
 			rootjsonstring = rootwww.data;
+			//Parsing the root values in a JSON structure to get values for each prefab
+			root_values = JSON.Parse(rootjsonstring);
 		} else {
 			Debug.Log("ERROR: " + rootwww.error);
 		}
-		
-		//Parsing the root values in a JSON structure to get values for each prefab
-		root_values = JSON.Parse(rootjsonstring);
 		
 		//for city driving mode
 		

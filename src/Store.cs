@@ -319,7 +319,7 @@ public class Store : MonoBehaviour
 	Sprite GetSpriteFromResources(string name)
 	{
 		Texture2D loadedSprite = Resources.Load (name) as Texture2D;
-		Sprite newSprite = Sprite.Create (loadedSprite, new Rect (0, 0, loadedSprite.width, loadedSprite.height), new Vector2 (loadedSprite.width / 2, loadedSprite.height / 2), 100f);
+		Sprite newSprite = Sprite.Create (loadedSprite, new Rect (0, 0, loadedSprite.width, loadedSprite.height), new Vector2 (0.5f, 0.5f), 100f);
 		return newSprite;
 	}
 

@@ -23,6 +23,7 @@ public class SwipeScript  : MonoBehaviour {
 		if (Input.GetMouseButtonUp (0)) {
 			secondPressPos = new Vector2 (Input.mousePosition.x, Input.mousePosition.y);
 			currentSwipe = new Vector2 (secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
+			currentSwipe.Normalize ();
 
 			//swipe upwards
 			if (currentSwipe.y > 0 && currentSwipe.x > -0.5f && currentSwipe.x < 0.5f) {
@@ -35,13 +36,13 @@ public class SwipeScript  : MonoBehaviour {
 
 			}
 			//swipe left
-			if (currentSwipe.x < -1.0f && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f) {
+			if (currentSwipe.x < 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f) {
 				Debug.Log ("left swipe");
 				LevelSelect.instance.NextSlide();
 
 			}
 			//swipe right
-			if (currentSwipe.x > 1.0f && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f) {
+			if (currentSwipe.x > 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f) {
 				Debug.Log ("right swipe");
 				LevelSelect.instance.PreviousSlide();
 			}

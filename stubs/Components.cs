@@ -132,6 +132,16 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+		public void Normalize()
+		{
+			float length = (float)Math.Sqrt(x * x + y * y);
+			if (length > 0)
+			{
+				x /= length;
+				y /= length;
+			}
+		}
 	}
 
 	public struct Vector3

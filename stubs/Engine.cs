@@ -297,9 +297,10 @@ namespace UnityEngine
 		/// <summary>The live objects, in the order they were made.</summary>
 		public static List<GameObject> Live() => objects.ToList();
 
-		/// <summary>Runs one frame: Start for new scripts, Update, due Invokes, then coroutines.</summary>
+		/// <summary>Runs one frame: queued scene loads, Start for new scripts, Update, due Invokes, then coroutines.</summary>
 		public static void Frame()
 		{
+			SceneManager.LoadQueued();
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;

@@ -23,6 +23,7 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		static readonly List<Scene> loaded = new List<Scene>();
+		static readonly List<(string name, LoadSceneMode mode)> queued = new List<(string, LoadSceneMode)>();
 		static Scene active, loading;
 
 		/// <summary>Raised once a scene is registered; whoever builds the scene's objects handles it.</summary>
@@ -58,10 +59,21 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
+		/// <summary>Queued: the scene loads when the next frame begins, after the loads queued before it.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
-			LoadScene(sceneName, mode);
+			queued.Add((sceneName, mode));
 			return new AsyncOperation();
+		}
+
+		internal static void LoadQueued()
+		{
+			while (queued.Count > 0)
+			{
+				var (name, mode) = queued[0];
+				queued.RemoveAt(0);
+				LoadScene(name, mode);
+			}
 		}
 
 		public static bool UnloadScene(string sceneName)
@@ -80,6 +92,7 @@ namespace UnityEngine.SceneManagement
 		internal static void Clear()
 		{
 			loaded.Clear();
+			queued.Clear();
 			active = loading = null;
 		}
 	}
@@ -93,10 +106,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone => true;
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -255,7 +265,7 @@ namespace UnityEngine
 					var texture = new Texture2D(2, 2) { name = name };
 					texture.LoadImage(File.ReadAllBytes(file));
 					asset = systemTypeInstance == typeof(Sprite)
-						? Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(texture.width / 2f, texture.height / 2f), 100f)
+						? Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f)
 						: texture;
 					break;
 				default:

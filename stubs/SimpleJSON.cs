@@ -1,12 +1,12 @@
-// Stand-in for the SimpleJSON parser: hands on to Newtonsoft.Json. Parsing null or empty text gives null; a
-// missing key gives a node whose values are 0.
+// Stand-in for the SimpleJSON parser: hands on to Newtonsoft.Json. Parsing empty text gives null and null
+// text throws; a missing key gives a node whose values are 0.
 using Newtonsoft.Json.Linq;
 
 namespace SimpleJSON
 {
 	public static class JSON
 	{
-		public static JSONNode Parse(string aJSON) => string.IsNullOrEmpty(aJSON) ? null : new JSONNode(JToken.Parse(aJSON));
+		public static JSONNode Parse(string aJSON) => aJSON.Length == 0 ? null : new JSONNode(JToken.Parse(aJSON));
 	}
 
 	public class JSONNode

@@ -162,7 +162,7 @@ public class CityTests : GameTest
 	public void SwipesMoveBetweenLevelSelectSlides()
 	{
 		Load("LevelSelect");
-		Commands.Run("swipe -200 0");
+		Commands.Run("swipe -200 3");
 		Assert.Equal(1, LevelSelect.instance.currentSlide);
 		Assert.True(LevelSelect.instance.slides[1].activeSelf && !LevelSelect.instance.slides[0].activeSelf);
 

@@ -199,6 +199,14 @@ public class GameOverTests : GameTest
 		Tap<GameOver>(g => g.DoubleYourCoins());
 		Assert.Equal(140, Balance);
 		Assert.True(Logs("Alert: NO INTERNET CONNECTION."));
+
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		RALVENIXGameConstants.gameModePF = GameModePF.CHALLENGE;
+		Load("GameOver");
+		Tap<GameOver>(g => g.DoubleYourCoins());
+		Assert.Equal(155, Balance);
+		Assert.Equal("20", Screen.ChallengeBonusText.text);
+		Assert.Equal("10", Screen.ChallengeRewardeText.text);
 	}
 
 	[Fact]

@@ -74,6 +74,14 @@ public class InterimScreenTests : GameTest
 		Interim();
 		Assert.True(Screen.comboPromoPopups[4].activeSelf);
 		Assert.Equal(RALVENIXGameConstants.IAP_Combo_MegaPack, Screen.IAP_Store);
+
+		// The car at the counter's last place is owned, so the first locked IAP car is offered.
+		RALVENIXGameConstants.InterimScreenGarageCarCounter = 12;
+		CarProperties._instance.Cars[7]._IsCarUnlocked = true;
+		Interim();
+		Assert.True(Screen.randomGarageCarPopup.activeSelf);
+		Tap<InterimScreen>(i => i.IAPPurchaseButton());
+		Assert.True(P31Prefs.getBool("CarIsUnlock_" + CarProperties._instance.Cars[0]._CarName));
 	}
 
 	[Fact]
@@ -160,17 +168,18 @@ public class InterimScreenTests : GameTest
 	}
 
 	[Fact]
-	public void RateUsLinkOpensOnlineAndOfflineTheAskingStops()
+	public void RateUsLinkOpensOnlineAndThenTheAskingStops()
 	{
 		Interim(won: false);
 		Assert.False(Screen.star[0].activeSelf);
-		Tap<InterimScreen>(i => i.RateUsNow());
-		Assert.True(Logs("OpenURL " + RALVENIXGameConstants.RateUsLink));
-		Assert.False(RALVENIXGameConstants.RateUsDone);
-
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Tap<InterimScreen>(i => i.RateUsNow());
-		Assert.True(RALVENIXGameConstants.RateUsDone);
+		Assert.False(RALVENIXGameConstants.RateUsDone);
 		Assert.False(Screen.RateUsPanel.activeSelf);
+
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Tap<InterimScreen>(i => i.RateUsNow());
+		Assert.True(Logs("OpenURL " + RALVENIXGameConstants.RateUsLink));
+		Assert.True(RALVENIXGameConstants.RateUsDone);
 	}
 }

@@ -86,6 +86,7 @@ public class DeviceTests : GameTest
 	public void PhoneAndTabletAreToldApartByTheScreenDiagonal()
 	{
 		Assert.True(DeviceSize.isPhone());
+		Assert.Equal(DeviceSize.ScreenAspect.ASPECT_16_9, DeviceSize.m_curAspectRatio);
 
 		// A new start of the example on a tablet's screen.
 		string session = Path.Combine(Application.persistentDataPath, "session.txt");
@@ -133,5 +134,13 @@ public class LevelDataTests : GameTest
 		Host.RunFor(0.1f);
 		Assert.Equal(777, PlayerPrefsX.GetIntArray("city_driving_star_1", 0, 0)[0]);
 		Assert.True(RALVENIXGameConstants.isLevelDynamicDataLoaded);
+
+		// The root data request fails; the level data is still fetched.
+		RALVENIXGameConstants.isLevelDynamicDataLoaded = false;
+		RALVENIXGameConstants.dynamicDataLink = "http://127.0.0.1:1/";
+		RALVENIXGameConstants.CityDrivingDynamicLevelDataURL = Serve(LevelData("3.0", 999));
+		Restart();
+		Host.RunFor(0.1f);
+		Assert.Equal(999, PlayerPrefsX.GetIntArray("city_driving_star_1", 0, 0)[0]);
 	}
 }
