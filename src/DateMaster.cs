@@ -13,7 +13,7 @@ public class DateMaster : MonoBehaviour
 
     public static DateMaster instance;
 
-    private int connectrionRetries = 0;
+    private int connectionRetries = 0;
     public bool isErrorConnect;
 
     public WorldClock worldClock;
@@ -80,8 +80,6 @@ public class DateMaster : MonoBehaviour
 
             oldDate = DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString("DateString", DateTime.Now.ToBinary().ToString())));
 
-            TimeSpan difference = currentDate.Subtract(oldDate);
-
             returnDays();
 
         }
@@ -113,10 +111,10 @@ public class DateMaster : MonoBehaviour
         {
             // Each failure starts a nested request and waits for it, so up to maxRetries extra
             // attempts (3 by default) run before falling back.
-            if (connectrionRetries < maxRetries)
+            if (connectionRetries < maxRetries)
             {
-                connectrionRetries++;
-                Debug.LogError("Error Loading World Clock. Retrying connection " + connectrionRetries);
+                connectionRetries++;
+                Debug.LogError("Error Loading World Clock. Retrying connection " + connectionRetries);
                 yield return StartCoroutine(InitializeDate());
             }
             else //only connect to local time
