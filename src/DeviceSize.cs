@@ -27,7 +27,7 @@ public class DeviceSize : MonoBehaviour {
 	{
 		// W:H matches when the camera aspect is within 2% of it, relative to H. For example, 1.78
 		// against 16:9 gives |16 - 16.02| / 9, about 0.002.
-		if (Mathf.Abs((W - ((float)Camera.main.aspect * H)) / H) <= 0.02f)
+		if (Mathf.Abs((W - (Camera.main.aspect * H)) / H) <= 0.02f)
 			return true;
 		else
 			return false;
@@ -64,8 +64,8 @@ public class DeviceSize : MonoBehaviour {
 	public static bool isPhone(){
 	
 	
-	screenWidth = (float)DisplayMetricsAndroid.WidthPixels/DisplayMetricsAndroid.XDPI;
-	screenHeight = (float)DisplayMetricsAndroid.HeightPixels/DisplayMetricsAndroid.YDPI;
+	screenWidth = DisplayMetricsAndroid.WidthPixels/DisplayMetricsAndroid.XDPI;
+	screenHeight = DisplayMetricsAndroid.HeightPixels/DisplayMetricsAndroid.YDPI;
 	// This is the diagonal in inches. For example, 1080/400 and 1920/400 inches give about 5.5,
 	// which counts as a phone.
 	devSize = Mathf.Sqrt((Mathf.Pow(screenWidth, 2)) + (Mathf.Pow(screenHeight, 2)));
