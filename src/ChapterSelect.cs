@@ -179,7 +179,6 @@ public void CheckForFreeDriveLock()
 
 		freeDriveBuyCoinsButton.SetActive(false);
 		freeDriveUnlockButton.SetActive(false);
-		string GfBfName = RALVENIXGameConstants.CurrentlyChosenCharacter;
 		// Exactly one of the two buttons is turned on. A balance equal to the cost counts as
 		// enough, for example 300 coins against a cost of 300.
 		if(ScoreManager.GetCoinBalance() < RALVENIXGameConstants.CoinsTwinCities)
@@ -425,7 +424,6 @@ public void CheckForFreeDriveLock()
 	/// </summary>
 	IEnumerator StartSceneCo(string levelno)
 	{
-		int tempRandomLevel = UnityEngine.Random.Range(0, 1);
 		yield return new WaitForSeconds(0.1f);
 
 		// A single-mode load replaces every open scene, including this one. The level scene and

@@ -924,7 +924,6 @@ public class GameOver : MonoBehaviour {
 
 	IEnumerator StartSceneCo(string levelno)
 	{
-		int tempRandomLevel = Random.Range(0, 2);
 		yield return new WaitForSeconds(0.1f);
 		SceneManager.LoadScene("roadsigns_New");
 		SceneManager.LoadScene(levelno, LoadSceneMode.Additive);

@@ -1080,7 +1080,6 @@ public class InterimScreen : MonoBehaviour {
 
     private IEnumerator StartSceneCo(string levelno)
     {
-        int tempRandomLevel = UnityEngine.Random.Range(0, 1);
         yield return new WaitForSeconds(0.1f);
         SceneManager.LoadScene("roadsigns_New");
         SceneManager.LoadScene(levelno, LoadSceneMode.Additive);

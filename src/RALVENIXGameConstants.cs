@@ -149,7 +149,6 @@ public static class RALVENIXGameConstants
 	public static bool CarUnlockBlip;
 	public static string blipCarName = string.Empty;
 	public static int CarUnlockPopUpNumber;
-	public static string CurrentlyChosenCharacter = string.Empty;
 	#endregion
 
 	#region Saved progress
