@@ -441,16 +441,6 @@ public void CheckForFreeDriveLock()
 		coinBalance.text = ScoreManager.GetCoinBalance ().ToString ();
 	}
 
-	public bool GetLoadedSctceneByName(string name)
-	{
-		for(int i = 0 ; i < SceneManager.sceneCount ; i++)
-		{
-			if( SceneManager.GetSceneAt(i).name == name)
-				return true;
-		}
-		return false;
-	}
-
 	Sprite GetSpriteFromResources(string name)
 	{
 		Texture2D texture = Resources.Load(name) as Texture2D;
