@@ -30,7 +30,7 @@ public class InterimScreen : MonoBehaviour {
 	public GameObject[] chapterUnlockedPopupIconObjects;
 	public List<_CarProperties> carsUnlocked = new List<_CarProperties> ();
 	public List<_CarProperties> carsUnlockedDesc = new List<_CarProperties> ();
-	public List<int> GarageOrger = new List<int> ();
+	public List<int> carsUnlockedCoinValues = new List<int> ();
 	public List<bool> _CarPopUpshown = new List<bool> ();
 
 	[HeaderAttribute("UI")]
@@ -167,7 +167,7 @@ public class InterimScreen : MonoBehaviour {
 		}
         if (ShouldShowChapterUnlockPopup())
             return;
-        ShowCarUnlockPoupup();
+        ShowCarUnlockPopup();
         if (InterimOption == 2)
         {
             InterimOption = 3;
@@ -246,7 +246,7 @@ public class InterimScreen : MonoBehaviour {
         LevelDataManager.instance.LoadNextLevel(GameManager.gameManager.nextLevelNumber);
     }
 
-    private void ShowCarUnlockPoupup()
+    private void ShowCarUnlockPopup()
     {
         if (RALVENIXGameConstants.Level_win_lose)
         {
@@ -259,25 +259,25 @@ public class InterimScreen : MonoBehaviour {
                     if (ScoreManager.GetCoinBalance() >= CarProperties._instance.Cars[i].CoinValue)
                     {
                         carsUnlocked.Add(CarProperties._instance.Cars[i]);
-                        GarageOrger.Add(CarProperties._instance.Cars[i].CoinValue);
+                        carsUnlockedCoinValues.Add(CarProperties._instance.Cars[i].CoinValue);
                         print("dfbdgjbjdbkjfvb" + CarProperties._instance.Cars[i].CoinValue);
                     }
                 }
             }
             carsUnlocked.Sort(delegate(_CarProperties a, _CarProperties b) { return a.CoinValue.CompareTo(b.CoinValue); });
 
-            GarageOrger.Sort();
+            carsUnlockedCoinValues.Sort();
 
-            if (GarageOrger.Count > 0)
+            if (carsUnlockedCoinValues.Count > 0)
             {
-                CarCoin = GarageOrger[GarageOrger.Count - 1];
+                CarCoin = carsUnlockedCoinValues[carsUnlockedCoinValues.Count - 1];
             }
             print(CarCoin);
             if (carsUnlocked.Count > 0)
             {
                 for (int i = carsUnlocked.Count - 1; i >= 0; i--)
                 {
-                    if (carsUnlocked[i].CoinValue == GarageOrger[i])
+                    if (carsUnlocked[i].CoinValue == carsUnlockedCoinValues[i])
                     {
                             RALVENIXGameConstants.blipCarName = carsUnlocked[i]._CarName;
                             coinsCarName = carsUnlocked[i]._CarName;
@@ -288,7 +288,7 @@ public class InterimScreen : MonoBehaviour {
                             Debug.Log("Please show a popUp : car number : " + i);
                             RALVENIXGameConstants.CarUnlockPopUpNumber = i;
                             carUnlockPopup.SetActive(true);
-                            carUnlockedImage.sprite = Instantiate(Resources.Load<Sprite>("CarSprites/" + RALVENIXGameConstants.blipCarName)) as Sprite;
+                            carUnlockedImage.sprite = Instantiate(Resources.Load<Sprite>("CarSprites/" + RALVENIXGameConstants.blipCarName));
                             carUnlockedImage.SetNativeSize();
                             GAHelper.LogEvent("Upsell Popup - Shown", "SC : " + GameManager.gameManager.thisLevelNumber.ToString(), RALVENIXGameConstants.blipCarName + " : " + carsUnlocked[i]._CarNumbInGarage.ToString(), 1);
                             return;
@@ -301,7 +301,7 @@ public class InterimScreen : MonoBehaviour {
         }
     }
 
-    private bool ShowingCarUnlockPoupup1()
+    private bool ShowCarUnlockedScene()
     {
         
         if (RALVENIXGameConstants.Level_win_lose)
@@ -372,10 +372,10 @@ public class InterimScreen : MonoBehaviour {
 	private void ShowCarWithinRangePopup ()
     {
 		carWithinRangePopup.SetActive (true);
-        carName = (CarProperties._instance.Cars[nearestCarAvailableNum]._CarName).ToString();
+        carName = CarProperties._instance.Cars[nearestCarAvailableNum]._CarName;
         Debug.Log(carName);
         
-		Sprite car = Instantiate (Resources.Load<Sprite> ("CarSprites/" + carName)) as Sprite;
+		Sprite car = Instantiate (Resources.Load<Sprite> ("CarSprites/" + carName));
 		carImageWithinRange.sprite = car;
 		carImageWithinRange.SetNativeSize ();
 		RALVENIXGameConstants.Last_Current_Index = nearestCarAvailableNum;
@@ -510,7 +510,7 @@ public class InterimScreen : MonoBehaviour {
             int garageOrderNum = RALVENIXGameConstants.GetInterimScreenGarageOrder(i);
             if (!AllCars[garageOrderNum - 1]._IsCarUnlocked) {
                 if (AllCars[garageOrderNum - 1]._UnlockByIAP) {
-                    carName = AllCars[garageOrderNum-1]._CarName.ToString();
+                    carName = AllCars[garageOrderNum-1]._CarName;
                     carnumberinGarage = AllCars[garageOrderNum - 1]._CarNumbInGarage;
                     InstantiateCar (carName);
                     GAHelper.LogEvent("Upsell Popup - Shown", "SC : " + GameManager.gameManager.thisLevelNumber.ToString(), carName + " : " + (carnumberinGarage).ToString(), 1);
@@ -549,7 +549,7 @@ public class InterimScreen : MonoBehaviour {
 	private void InstantiateCar (string carName)
     {
         Debug.Log(carName);
-		Sprite carSprite = Instantiate (Resources.Load<Sprite> ("CarSprites/" + carName)) as Sprite;
+		Sprite carSprite = Instantiate (Resources.Load<Sprite> ("CarSprites/" + carName));
 		carImage.sprite = carSprite;
 		carImage.SetNativeSize ();
         captionText.text = "Good Job!";
