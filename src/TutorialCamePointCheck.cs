@@ -3,7 +3,7 @@ using System.Collections;
 
 public class TutorialCamePointCheck : MonoBehaviour {
 
-	Rigidbody r;
+	Rigidbody carRigidbody;
 	public GameObject CheckPoint; 
 	public GameObject compassArrow;
 
@@ -27,8 +27,8 @@ public class TutorialCamePointCheck : MonoBehaviour {
 	{
 		
 		if (c.gameObject.tag == "Car") {
-			if (r == null) {
-				r = c.gameObject.GetComponentInParent<Rigidbody> ();
+			if (carRigidbody == null) {
+				carRigidbody = c.gameObject.GetComponentInParent<Rigidbody> ();
 			}
 			carControl = c.gameObject.GetComponentInParent<VehicleControl> ();
 
