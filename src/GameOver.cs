@@ -734,9 +734,9 @@ public class GameOver : MonoBehaviour {
 
 	private Sprite GetSpriteFromResources(string name)
     {
-        Texture2D text = Resources.Load(name) as Texture2D;
+        Texture2D texture = Resources.Load(name) as Texture2D;
         // Throws if the resource is missing or is not a Texture2D.
-        Sprite sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f), 100);
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
         return sprite;
     }
     
@@ -831,8 +831,8 @@ public class GameOver : MonoBehaviour {
         }
 
 
-        // Credits one more copy of the earned coins before the texts are doubled, so this must
-        // stay before line 769. With 40 earned, the balance rises by 40 and the total shows 80.
+        // Credits one more copy of the earned coins before the texts are doubled. With 40 earned,
+        // the balance rises by 40 and the total shows 80.
         P31Prefs.setInt (RALVENIXGameConstants.KEY_COINBALANCE, ScoreManager.GetCoinBalance () + totalCoinsEarned);
 		// Parses the texts set in Start for the mode. They must still hold plain integers.
 		if (RALVENIXGameConstants.gameModePF == GameModePF.CHALLENGE) {

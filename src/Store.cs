@@ -195,7 +195,7 @@ public class Store : MonoBehaviour
 					GAHelper.LogEvent ("Buy IAP Popular", "Coin Balance", ScoreManager.GetCoinBalance ().ToString (), 1);
 					GAHelper.LogEvent ("Buy IAP Popular", "Session-" + RALVENIXGameConstants.SessionCounter, "Days -" + DateMaster.instance.returnDays (), 1);
 					GAHelper.LogEvent ("Buy IAP Popular", "Source", "Store", 1);
-					RALVENIXGameConstants.HighestIapPurchased = (true);
+					RALVENIXGameConstants.HighestIapPurchased = true;
 					Prime31.P31Prefs.setInt (RALVENIXGameConstants.KEY_COINBALANCE, (ScoreManager.GetCoinBalance () + RALVENIXGameConstants.CoinPack_3));
 					Prime31.P31Prefs.setInt (RALVENIXGameConstants.KEY_COINBALANCE_PURCHASE, (ScoreManager.GetPurchasedCoins () + RALVENIXGameConstants.CoinPack_3));
 					PlayerPrefs.Save ();
@@ -318,8 +318,8 @@ public class Store : MonoBehaviour
 
 	Sprite GetSpriteFromResources(string name)
 	{
-		Texture2D loadedSprite = Resources.Load (name) as Texture2D;
-		Sprite newSprite = Sprite.Create (loadedSprite, new Rect (0, 0, loadedSprite.width, loadedSprite.height), new Vector2 (0.5f, 0.5f), 100f);
+		Texture2D texture = Resources.Load (name) as Texture2D;
+		Sprite newSprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f), 100f);
 		return newSprite;
 	}
 
