@@ -399,34 +399,34 @@ public class InterimScreen : MonoBehaviour {
     {
         Debug.Log("InterimScreenComboUpsellCounter " + RALVENIXGameConstants.InterimScreenComboUpsellCounter);
         comboPromoPopup.SetActive (true);
-        popupNum = RALVENIXGameConstants.GetintermScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
+        popupNum = RALVENIXGameConstants.GetInterimScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
         //3 = IAP - Popular
         if(popupNum == 3 && RALVENIXGameConstants.HighestIapPurchased)
         {
             IncrementComboCounter();
-            popupNum = RALVENIXGameConstants.GetintermScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
+            popupNum = RALVENIXGameConstants.GetInterimScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
         }
         //0 = Essentials
         if (popupNum == 0 && RALVENIXGameConstants.NoAdsPurchased)
         {
             IncrementComboCounter();
-            popupNum = RALVENIXGameConstants.GetintermScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
+            popupNum = RALVENIXGameConstants.GetInterimScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
             //4 = Best deal
             if (popupNum == 4 && RALVENIXGameConstants.ComboPurchased)
             {
                 IncrementComboCounter();
-                popupNum = RALVENIXGameConstants.GetintermScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
+                popupNum = RALVENIXGameConstants.GetInterimScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
             }
         }
         //4 = Best deal
         if(popupNum == 4 && RALVENIXGameConstants.ComboPurchased)
         {
             IncrementComboCounter();
-            popupNum = RALVENIXGameConstants.GetintermScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
+            popupNum = RALVENIXGameConstants.GetInterimScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
              if(popupNum == 0 && RALVENIXGameConstants.NoAdsPurchased)
             {
                 IncrementComboCounter();
-                popupNum = RALVENIXGameConstants.GetintermScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
+                popupNum = RALVENIXGameConstants.GetInterimScreenComboUpsellOrder(RALVENIXGameConstants.InterimScreenComboUpsellCounter);
             }
         }
         comboPromoPopups[popupNum].SetActive (true);

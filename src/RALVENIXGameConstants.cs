@@ -223,7 +223,7 @@ public static class RALVENIXGameConstants
 	// The upsell popups in the order they take turns: 0 Essentials, 4 Best Deal, 1 Budget, 2 Bargain, 3 Popular.
 	static readonly int[] comboUpsellOrder = { 0, 4, 1, 2, 3 };
 
-	public static int GetintermScreenComboUpsellOrder(int place)
+	public static int GetInterimScreenComboUpsellOrder(int place)
 	{
 		return comboUpsellOrder[place];
 	}
